@@ -132,7 +132,7 @@ namespace com.cydalix.filter.config
 
 			// When logging is off, the destination controls are disabled and the file label is
 			// blanked.
-			if (settings.LogLevel == Logger.LogLevel.Off)
+			if (settings.LogLevel == Logger.LogLevel.None)
 			{
 				rbEventLog.Enabled = false;
 				rbLogText.Enabled = false;
@@ -304,7 +304,7 @@ namespace com.cydalix.filter.config
 				changed = true;
 			}
 			// The levels are compared by name, ignoring case. If the selection is null, empty or
-			// not a level name, it falls back to Off.
+			// not a level name, it falls back to None.
 			if (string.Compare(settings.LogLevel.ToString(), drpLogLevel.SelectedItem.ToString(), StringComparison.OrdinalIgnoreCase) != 0)
 			{
 				changed = true;
@@ -312,19 +312,19 @@ namespace com.cydalix.filter.config
                 {
                     object objLogLevel = drpLogLevel.SelectedItem;
                     settings.LogLevel = objLogLevel == null || "".Equals(objLogLevel.ToString())
-                                            ? Logger.LogLevel.Off
+                                            ? Logger.LogLevel.None
                                             : (Logger.LogLevel) Enum.Parse(typeof (Logger.LogLevel),
                                                                            objLogLevel.ToString(), true);
                 }
                 catch (ArgumentException)
                 {
-                    settings.LogLevel = Logger.LogLevel.Off;
+                    settings.LogLevel = Logger.LogLevel.None;
                 }
             }
-            // A log file is kept only when logging is above Off. Otherwise, if anything else
+            // A log file is kept only when logging is above None. Otherwise, if anything else
             // changed, the file settings are cleared so that they are saved as not logging to a
             // file.
-            if (settings.LogLevel > Logger.LogLevel.Off)
+            if (settings.LogLevel > Logger.LogLevel.None)
             {
   				if (rbLogText.Checked)
 				{

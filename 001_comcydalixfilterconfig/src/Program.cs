@@ -28,7 +28,7 @@ namespace com.cydalix.filter.config
         /// Both the module and handler type names end with this suffix, so its version and key must
         /// match the assembly that gets copied into Bin and the GAC.
         /// </summary>
-        const string PINSAFE_STRONG_NAME=", PINsafeASPNetFilter, Version=1.2.1.15, Culture=Neutral, PublicKeyToken=7410363c6f9a59d4";
+        const string PINSAFE_STRONG_NAME=", PINsafeASPNetFilter, Version=1.2.1.15, Culture=Neutral, PublicKeyToken=ac3acc67555c2ea8";
         const string PINSAFE_FILTER_STRONG_NAME="com.cydalix.filter.PINsafeHttpModule"+PINSAFE_STRONG_NAME;
         const string PINSAFE_HANDLER_NAME="SwivelHandler";
         const string PINSAFE_HANDLER_STRONG_NAME="com.cydalix.filter.PINsafeClientHandler"+PINSAFE_STRONG_NAME;
