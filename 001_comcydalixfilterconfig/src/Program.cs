@@ -373,8 +373,8 @@ namespace com.cydalix.filter.config
         {
             // work out where the current running dir is
             string runningDir=System.Windows.Forms.Application.ExecutablePath;
-            // Keep the trailing '\'. For example, C:\Tools\FilterConfig.exe becomes C:\Tools\.
-            runningDir=runningDir.Substring(0,runningDir.LastIndexOf('\\')+1);
+            // Keep the trailing separator. For example, C:\Tools\FilterConfig.exe becomes C:\Tools\.
+            runningDir=runningDir.Substring(0,runningDir.LastIndexOf(Path.DirectorySeparatorChar)+1);
 
             // create bin folder
             string filterDir=location+BIN_FOLDER;

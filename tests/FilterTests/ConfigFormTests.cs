@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.IO;
 using System.Windows.Forms;
@@ -24,6 +25,17 @@ namespace FilterTests
 
         private const string Closing = "The configuration tool will now close.";
 
+        /// <summary>The folder the tool keeps in its user settings for the next start.</summary>
+        private static object StoredFolder
+        {
+            get
+            {
+                var settings = (ApplicationSettingsBase)typeof(ConfigForm).Assembly
+                    .GetType("com.cydalix.filter.config.Properties.Settings").GetProperty("Default").GetValue(null);
+                return settings["WebFolder"];
+            }
+        }
+
         private static PINsafeSettings Saved(string site)
         {
             var settings = new PINsafeSettings(false);
@@ -47,9 +59,7 @@ namespace FilterTests
             Assert.Equal(0, result);
             Assert.Equal("auth.example", server);
             Assert.Equal("8181", port);
-            var stored = (ApplicationSettingsBase)typeof(ConfigForm).Assembly
-                .GetType("com.cydalix.filter.config.Properties.Settings").GetProperty("Default").GetValue(null);
-            Assert.Equal(site + "\\", stored["WebFolder"]);
+            Assert.Equal(site + "\\", StoredFolder);
             string text = File.ReadAllText(Path.Combine(site, "web.config"));
             Assert.Contains(@"<add key=""Other"" value=""keep"" />", text);
             int start = text.IndexOf("<!-- PINsafe settings -->"), end = text.IndexOf("<!-- End of PINsafe settings -->");
@@ -156,6 +166,57 @@ namespace FilterTests
             }, form => form.Press("Close"));
 
             Assert.Equal("FilterConfig Version 1.2.1.15", text);
+        }
+    
+        [Fact]
+        public void SaveAnsweredYesRestartsTheServer()
+        {
+            string site = Tool.Site(WebConfig);
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Tool.Repo, "stubs") + Path.PathSeparator + path);
+            try
+            {
+                Tool.Run(new[] { site }, form =>
+                {
+                    form.Get<TextBox>("txtServer").Text = "auth2.example";
+                    form.Press("Save");
+                }, Tool.Answer("Restart IIS?", "Yes"), Tool.Answer("Restart IIS?", "OK"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+
+            Assert.Equal("auth2.example", Saved(site).Server);
+        }
+
+        [Fact]
+        public void SettingsAreSavedToAndLoadedFromAChosenFile()
+        {
+            string site = Tool.Site(WebConfig), other = Tool.Site(WebConfig);
+            string file = Path.Combine(other, "exported.data");
+            string shown = null;
+
+            Tool.Run(new[] { site }, form =>
+            {
+                form.Get<TextBox>("txtServer").Text = "exported.example";
+                form.Call("saveSettingsMenuItem_Click");
+            }, Tool.ChooseFile(file, "Save"), Tool.Answer("Restart IIS?", "No"), form => form.Press("Close"));
+
+            var exported = new PINsafeSettings(false);
+            exported.LoadSettings(file);
+            Assert.Equal("exported.example", exported.Server);
+            Assert.Equal("exported.example", Saved(site).Server);
+
+            Tool.Run(new[] { other }, form => form.Call("loadSettingsMenuItem_Click"), Tool.ChooseFile(file, "Open"),
+                form =>
+                {
+                    shown = form.Get<TextBox>("txtServer").Text;
+                    form.Press("Save");
+                }, Tool.Answer("Restart IIS?", "No"));
+
+            Assert.Equal("exported.example", shown);
+            Assert.Equal("exported.example", Saved(other).Server);
         }
     }
 }

@@ -122,6 +122,30 @@ namespace FilterTests
             };
         }
 
+        /// <summary>A step for a file dialog: types the file's name and presses its button.</summary>
+        public static Action<Form> ChooseFile(string path, string button)
+        {
+            return form =>
+            {
+                form.Controls.OfType<ComboBox>()
+                    .First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle != ComboBoxStyle.DropDownList)
+                    .Text = path;
+                form.Press(button);
+            };
+        }
+
+        /// <summary>The folder of this checkout.</summary>
+        public static string Repo
+        {
+            get
+            {
+                string root = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(root, "Filter.slnx")))
+                    root = Path.GetDirectoryName(root);
+                return root;
+            }
+        }
+
         /// <summary>A new site folder holding this web.config.</summary>
         public static string Site(string webConfig)
         {

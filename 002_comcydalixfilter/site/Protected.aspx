@@ -1,0 +1,7 @@
+<%@ Page Language="C#" %>
+<!DOCTYPE html>
+<html>
+<body>
+    <p>Protected content</p>
+</body>
+</html>
