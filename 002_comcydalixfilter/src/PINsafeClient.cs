@@ -535,6 +535,7 @@ namespace com.cydalix.filter
                   memoryStream.Write(buffer, 0, n);
                   n = responseStream.Read(buffer, 0, 1024);
                }
+               responseStream.Close();
             }
 
             return Image.FromStream(memoryStream);
