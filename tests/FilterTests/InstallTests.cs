@@ -15,7 +15,7 @@ namespace FilterTests
         [Fact]
         public void InstallThenUndoLeavesTheSiteAsItWas()
         {
-            string site = Runner.ExampleSite();
+            string site = Tool.ExampleSite();
             string page = Path.Combine(site, "FormsSignIn.aspx"), config = Path.Combine(site, "web.config");
             string original = File.ReadAllText(page);
             string gacCopy = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assembly", "GAC_MSIL",

@@ -30,14 +30,5 @@ namespace FilterTests
                 return process.ExitCode;
             }
         }
-
-        /// <summary>A copy of the example site, less what a host put in its Bin.</summary>
-        public static string ExampleSite()
-        {
-            string site = Tool.Site("");
-            foreach (string file in Directory.GetFiles(Path.Combine(Tool.Repo, "002_comcydalixfilter", "site")))
-                File.Copy(file, Path.Combine(site, Path.GetFileName(file)), true);
-            return site;
-        }
     }
 }
