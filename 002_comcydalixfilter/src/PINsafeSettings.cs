@@ -891,7 +891,7 @@ namespace com.cydalix.filter
                     {
                         // Only after a start marker has been seen are "add" elements and the end
                         // marker removed.
-                        if ((node is XmlComment) && node.InnerText.ToLower().Contains(PINSAFE_START_COMMENT.ToLower()))
+                        if ((node is XmlComment) && !known && node.InnerText.ToLower().Contains(PINSAFE_START_COMMENT.ToLower()))
                         {
                             known = true;
                             XmlNode remove = node;

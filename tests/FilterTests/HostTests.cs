@@ -171,6 +171,7 @@ namespace FilterTests
             Assert.Equal(HttpStatusCode.OK, reply.Status);
             Assert.EndsWith("alice", reply.Cookie);
             Assert.True(Client().CookieValid(reply.Cookie));
+            Assert.EndsWith("alice", Host.SignIn(Host.Main, "EXAMPLE\\alice", "1234").Cookie);
 
             reply = Host.SignIn(Host.Main, "alice", "9999");
             Assert.Equal(HttpStatusCode.Found, reply.Status);
