@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using com.cydalix.filter;
 using com.cydalix.filter.config;
@@ -142,8 +144,9 @@ namespace FilterTests
                 shown = levels.SelectedItem;
                 fileChoice = form.Get<RadioButton>("rbLogText").Enabled;
                 levels.SelectedItem = Logger.LogLevel.Debug;
-                form.Press("Save");
-            }, Tool.Answer("Restart IIS?", "No"));
+                form.Call("BtnSelectLogClick");
+            }, Tool.ChooseFile(Path.Combine(site, "filter.log"), "Save"), form => form.Press("Save"),
+                Tool.Answer("Restart IIS?", "No"));
 
             Assert.Equal(Logger.LogLevel.None, shown);
             Assert.False(fileChoice);
@@ -151,7 +154,7 @@ namespace FilterTests
             PINsafeSettings settings = Saved(site);
             Assert.Equal(Logger.LogLevel.Debug, settings.LogLevel);
             Assert.True(settings.LogToFile);
-            Assert.Equal(PINsafeSettings.DefaultLogFile, settings.LogFile);
+            Assert.Equal(Path.Combine(site, "filter.log"), settings.LogFile);
         }
     
         [Fact]
@@ -217,6 +220,30 @@ namespace FilterTests
 
             Assert.Equal("exported.example", shown);
             Assert.Equal("exported.example", Saved(other).Server);
+        }
+    
+        [Fact]
+        public void SetFolderStoresTheChosenFolder()
+        {
+            string site = Tool.Site(WebConfig), chosen = Tool.Site(WebConfig);
+            string shown = null;
+
+            Tool.Run(new[] { site }, form => form.Call("BtnSetFolderClick"), dialog =>
+            {
+                // The folder is chosen as a click in Mono's folder tree would: on the dialog behind it.
+                Control tree = dialog.Controls.Cast<Control>().First(control => control is TreeView);
+                var browser = (FolderBrowserDialog)tree.GetType()
+                    .GetField("parentDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tree);
+                browser.SelectedPath = chosen;
+                dialog.Press("OK");
+            }, form =>
+            {
+                shown = form.Get<Label>("lblWebFolder").Text;
+                form.Press("Close");
+            });
+
+            Assert.Equal(chosen + "\\", shown);
+            Assert.Equal(chosen + "\\", StoredFolder);
         }
     }
 }

@@ -20,6 +20,7 @@ namespace FilterTests
             string original = File.ReadAllText(page);
             string gacCopy = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "assembly", "GAC_MSIL",
                 "PINsafeASPNetFilter", "1.2.1.15__ac3acc67555c2ea8", "PINsafeASPNetFilter.dll");
+            File.Delete(gacCopy);
 
             Assert.Equal(0, Runner.Start("-i", site));
             Assert.Equal(0, Runner.Start("-i", site));
