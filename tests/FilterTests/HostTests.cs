@@ -14,8 +14,8 @@ using Xunit;
 namespace FilterTests
 {
     /// <summary>
-    /// The example site served with the filter by stubs/host, in three settings: as shipped with
-    /// debug logging to a file (port 8300), with the filter disabled (8301), and letting users
+    /// The example site served with the filter by stubs/host, in three settings: installed by the
+    /// tool, with debug logging to a file (port 8300), with the filter disabled (8301), and letting users
     /// the server does not know through, with a blank image for them (8302).
     /// </summary>
     public sealed class Host : IDisposable
@@ -32,6 +32,8 @@ namespace FilterTests
             string main = Site(s => { s.LogLevel = Logger.LogLevel.Debug; s.LogToFile = true; s.LogFile = LogFile; MainSettings = s; });
             string disabled = Site(s => s.FilterEnabled = false);
             string open = Site(s => { s.AllowNonPINsafeUsers = true; s.ShowBlankImageForUnknownUser = true; });
+            // The main site gets the tool's install, so that its sign-in page is the customised one.
+            Assert.Equal(0, Runner.Start("-i", main));
             host = Process.Start(new ProcessStartInfo("bash", string.Join(" ", Path.Combine(Tool.Repo, "stubs", "host"), main, disabled, open))
             {
                 UseShellExecute = false
@@ -162,6 +164,18 @@ namespace FilterTests
             reply = Host.Get(Host.Disabled, "/Protected.aspx");
             Assert.Equal(HttpStatusCode.OK, reply.Status);
             Assert.Contains("Protected content", reply.Text);
+        }
+
+        [Fact]
+        public void TheInstalledSignInPageShowsTheCodeRowAndTheImage()
+        {
+            string page = Host.Get(Host.Main, "/FormsSignIn.aspx").Text;
+
+            Assert.Contains(@"id=""ctl00_ContentPlaceHolder1_UsernameTextBox"" onblur=""ShowTuring()""", page);
+            Assert.Contains(@"document.getElementById(""ctl00_ContentPlaceHolder1_UsernameTextBox"")", page);
+            Assert.Contains(@"<input type=""password"" ID=""otc"" name=""otc"" />", page);
+            Assert.Contains(@"<img id=""imgTuring""", page);
+            Assert.Contains(@"imgTuring.src = ""./swivel/?type=image&username=""", page);
         }
 
         [Fact]
