@@ -55,11 +55,9 @@ namespace System.Management
     {
         public SelectQuery(string className, string condition)
         {
-            ClassName = className;
             Condition = condition;
         }
 
-        public string ClassName { get; private set; }
         public string Condition { get; private set; }
     }
 
@@ -82,16 +80,17 @@ namespace System.Management
 
     public class ManagementObject : ManagementBaseObject
     {
+        private readonly string link;
+
         internal ManagementObject(string link)
         {
-            this["Name"] = Path.GetFileName(link);
-            this["Path"] = link;
+            this.link = link;
         }
 
         public void Delete()
         {
-            if (Shares.unlink((string)this["Path"]) != 0)
-                throw new IOException("Share " + this["Name"] + " could not be removed");
+            if (Shares.unlink(link) != 0)
+                throw new IOException("Share " + link + " could not be removed");
         }
     }
 
