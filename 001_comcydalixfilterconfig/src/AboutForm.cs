@@ -10,8 +10,7 @@ namespace com.cydalix.filter.config
         {
             InitializeComponent();
             Assembly assembly = Assembly.GetExecutingAssembly();
-            var title = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyTitleAttribute));
-            lblTitle.Text = title != null ? title.Title : assembly.GetName().Name;
+            lblTitle.Text = ((AssemblyTitleAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyTitleAttribute))).Title;
             lblVersion.Text = "Version " + assembly.GetName().Version;
         }
     }
