@@ -67,12 +67,12 @@ namespace AuthServer
         {
             HttpListenerRequest request = context.Request;
             string servlet = request.Url.Segments.Last();
-            byte[] body;
+            string body;
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
-                body = Encoding.UTF8.GetBytes(reader.ReadToEnd());
+                body = reader.ReadToEnd();
             if (servlet == "AgentXML")
             {
-                string xml = request.HttpMethod == "GET" ? request.QueryString["xml"] : Encoding.UTF8.GetString(body);
+                string xml = request.HttpMethod == "GET" ? request.QueryString["xml"] : body;
                 Write(context.Response, "text/xml", Encoding.UTF8.GetBytes(AgentXml(xml)));
                 return;
             }
@@ -82,7 +82,7 @@ namespace AuthServer
                 return;
             }
             // The image parameters come in the query (GET) or as a form body (POST).
-            var parameters = request.HttpMethod == "GET" ? request.QueryString : HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+            var parameters = request.HttpMethod == "GET" ? request.QueryString : HttpUtility.ParseQueryString(body);
             string username;
             if (!Sessions.TryGetValue(parameters["sessionid"] ?? "", out username))
                 username = parameters["username"];

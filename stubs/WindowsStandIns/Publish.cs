@@ -10,7 +10,7 @@ namespace System.EnterpriseServices.Internal
 {
     public class Publish
     {
-        public static string GacFolder
+        private static string GacFolder
         {
             get { return Path.Combine(Path.GetDirectoryName(typeof(Publish).Assembly.Location), "assembly", "GAC_MSIL"); }
         }
