@@ -102,7 +102,7 @@ namespace com.cydalix.filter.config
                 text = new StringBuilder(login.Substring(0, pos));
 
                 int javascriptPos;
-                if (settings.ShowTURing || settings.ShowMessage)
+                if (settings.ShowTURing || settings.ShowMessage || settings.AllowNonPINsafeUsers)
                 {
                     // Javascript.
                     javascriptPos = login.IndexOf(PINSAFE_CUSTOM_START, StringComparison.Ordinal);
@@ -151,11 +151,11 @@ namespace com.cydalix.filter.config
                     }
                     else if (settings.ShowMessage && settings.AutoSendMessage)
                     {
-                        // 23 is the length of the ShowMessage handler text.
-                        if (string.CompareOrdinal(login.Substring(javascriptPos, 23), " onblur=\"ShowMessage()\"") != 0)
+                        // 23 is the length of the SendMessage handler text.
+                        if (string.CompareOrdinal(login.Substring(javascriptPos, 23), " onblur=\"SendMessage()\"") != 0)
                         {
                             text.Append(login, pos, javascriptPos - pos);
-                            text.Append(" onblur=\"ShowMessage()\"");
+                            text.Append(" onblur=\"SendMessage()\"");
                             pos = javascriptPos;
                             modify = true;
                         }
@@ -195,9 +195,9 @@ namespace com.cydalix.filter.config
                             if (settings.ShowTURing || settings.ShowMessage)
                             {
                                 otcPos = login.IndexOf(PINSAFE_CUSTOM_START, pos, StringComparison.Ordinal);
-                                // This search starts at the beginning of the page, and the table
-                                // is placed before the closing asp:Content tag.
-                                javascriptPos = login.IndexOf("</asp:Content>", StringComparison.Ordinal);
+                                // The table is placed before the closing asp:Content tag of the
+                                // block that holds the sign-in fields.
+                                javascriptPos = login.IndexOf("</asp:Content>", pos, StringComparison.Ordinal);
                                 if (javascriptPos > 0)
                                 {
                                     if (otcPos < 0 || otcPos > javascriptPos)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using com.cydalix.filter;
 using com.cydalix.filter.config;
 using Xunit;
@@ -19,22 +20,38 @@ namespace FilterTests
             return errors;
         }
 
-        [Fact]
-        public void AllowingUnknownUsersChecksTheUserAndHidesTheCodeRows()
+        [Theory]
+        // Unknown users are allowed: the user is checked before the code rows show.
+        [InlineData(true, true, false, false)]
+        // The message is requested when the username box is left.
+        [InlineData(false, false, true, false)]
+        // Unknown users are allowed with neither image nor message: the script still checks the user.
+        [InlineData(true, false, false, false)]
+        // Another content block comes before the one with the sign-in fields.
+        [InlineData(false, true, false, true)]
+        public void ThePageCallsOnlyWhatItsScriptDefines(bool allowUnknown, bool image, bool autoMessage, bool headBlock)
         {
             string site = Tool.ExampleSite();
+            string file = Path.Combine(site, "FormsSignIn.aspx");
+            if (headBlock)
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<asp:Content ID=\"SignInContent\"",
+                    "<asp:Content ID=\"HeadContent\" ContentPlaceHolderID=\"HeadPlaceHolder\" runat=\"server\"><title>Sign in</title></asp:Content>\n<asp:Content ID=\"SignInContent\""));
             var settings = new PINsafeSettings(false);
             settings.LoadSettings(Path.Combine(site, "web.config"));
-            settings.AllowNonPINsafeUsers = true;
+            settings.AllowNonPINsafeUsers = allowUnknown;
+            settings.ShowTURing = image;
+            settings.ShowMessage = settings.AutoSendMessage = autoMessage;
 
             Assert.Empty(Customise(site, settings));
 
-            string page = File.ReadAllText(Path.Combine(site, "FormsSignIn.aspx"));
-            Assert.Contains(@"ID=""UsernameTextBox"" onblur=""CheckUser()""", page);
-            Assert.DoesNotContain(@"onblur=""ShowTuring()""", page);
-            Assert.Contains("./swivel/?type=exists&username=", page);
-            Assert.Contains(@"<tr id=""OTCRow"" style=""display:none"">", page);
-            Assert.Contains(@"<tr id=""TuringRow"" style=""display:none"">", page);
+            string page = File.ReadAllText(file);
+            Assert.Single(Regex.Matches(page, @"ID=""UsernameTextBox"" onblur="""));
+            foreach (Match call in Regex.Matches(page, @"on\w+=""(\w+)\("))
+                Assert.Contains("function " + call.Groups[1].Value + "()", page);
+            Assert.Equal(allowUnknown, page.Contains(@"ID=""UsernameTextBox"" onblur=""CheckUser()"""));
+            Assert.Equal(allowUnknown, page.Contains(@"<tr id=""OTCRow"" style=""display:none"">"));
+            int table = page.IndexOf(@"<img id=""imgTuring""");
+            Assert.Equal(image || autoMessage, table > page.IndexOf("<asp:Content ID=\"SignInContent\"") && table < page.LastIndexOf("</asp:Content>"));
         }
 
         [Fact]
