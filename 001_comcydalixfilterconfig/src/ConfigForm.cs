@@ -46,11 +46,11 @@ namespace com.cydalix.filter.config
 				}
 				settingsChanged = true;
 			}
-			// The error is shown when the last load failed, not when the save above failed.
-			if (!settingsValid)
+			else
 			{
                 MessageBox.Show(string.Format(Resources.Failed_to_save_changes, Location),
                                 Resources.Error_saving_changes, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
 			}
 
 			// IIS is offered a restart only after a successful save, a generated cookie secret or
@@ -196,12 +196,11 @@ namespace com.cydalix.filter.config
 
 		/// <summary>
 		/// This copies each differing control value into settings and returns true if any changed.
-		/// ChangeLogonPage is set when a logon-page option changed.
+		/// ChangeLogonPage is set when a logon-page option changed, and stays set until No.
 		/// </summary>
 		private bool CheckValues() {
 		    bool changed = false;
             int value;
-		    ChangeLogonPage = false;
 			if (string.CompareOrdinal(txtServer.Text, settings.Server) != 0) {
 				settings.Server = txtServer.Text;
 				changed = true;
@@ -431,17 +430,20 @@ namespace com.cydalix.filter.config
 			if (!CheckSecret()) {
 				return false;
 			}
-			// The prompt appears only when CheckValues finds a change and no save is already
-			// requested. CheckValues copies the form values into settings even when the user then
-			// answers No.
-			if (CheckValues() && !SaveRequired) {
+			// The prompt appears when CheckValues finds a change, or settings still hold unsaved
+			// ones, and no save is already requested. CheckValues copies the form values into
+			// settings, so No loads the saved ones back.
+			if ((CheckValues() || settingsChanged) && !SaveRequired) {
 				switch (MessageBox.Show(Resources.Save_changes, Resources.Program_Closing, MessageBoxButtons.YesNoCancel)) {
 					case DialogResult.Yes:
 						SaveRequired = true;
 						break;
 					case DialogResult.No:
+						ChangeLogonPage = false;
+						settings.LoadSettings(configFile);
 						return true;
 					case DialogResult.Cancel:
+						settingsChanged = true;
  						return false;
 				}
 			}
@@ -492,6 +494,8 @@ namespace com.cydalix.filter.config
             if (!WebFolder.EndsWith("\\")) {
                 WebFolder += "\\";
             }
+            AppLocation = WebFolder;
+            SetValues();
 		}
 
 		/// <summary>
@@ -540,7 +544,7 @@ namespace com.cydalix.filter.config
 		{
             var sfd = new SaveFileDialog {
                     FileName = (String.IsNullOrEmpty(lblLogFile.Text)) ? PINsafeSettings.DefaultLogFile : lblLogFile.Text,
-                    Title = Resources.ConfigForm_Select_Log_File
+                    Filter = Resources.ConfigForm_Select_Log_File
                 };
 		    if (sfd.ShowDialog() == DialogResult.OK) {
 				lblLogFile.Text = sfd.FileName;
@@ -713,8 +717,8 @@ namespace com.cydalix.filter.config
 			if (openFileDialog.ShowDialog(this) == DialogResult.OK)
 			{
 				// The file is swapped only for the load. configFile is restored so that a later
-				// save still writes to web.config. settingsChanged is set so that the IIS restart
-				// is offered.
+				// save still writes to web.config. settingsChanged is set so that closing asks to
+				// save and the IIS restart is offered.
 				string oldConfigFile = configFile;
 				configFile = openFileDialog.FileName;
 				SetValues();

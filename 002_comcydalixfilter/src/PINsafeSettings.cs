@@ -352,12 +352,13 @@ namespace com.cydalix.filter
         /// <summary>
         /// GetElementsByTagName searches all descendants, so "add" elements nested at any depth are
         /// collected. When a key appears twice, the later value wins. A missing key or value
-        /// attribute reads as "".
+        /// attribute reads as "". A missing parent holds no settings.
         /// </summary>
         static Dictionary<string, string> ReadSettings(XmlElement parent)
         {
-            XmlNodeList adds = parent.GetElementsByTagName("add");
             Dictionary<String, String> settings = new Dictionary<string, string>();
+            if (parent == null) return settings;
+            XmlNodeList adds = parent.GetElementsByTagName("add");
 
             foreach (XmlElement add in adds)
             {
@@ -367,9 +368,9 @@ namespace com.cydalix.filter
         }
 
         /// <summary>
-        /// Sets changed only when a default is substituted for a missing or empty value. That flag
-        /// is what causes the file to be rewritten with the defaults filled in. The int and bool
-        /// readers do not set it, so their defaults are never written back on their own.
+        /// Sets changed only when a non-empty default is substituted for a missing or empty value.
+        /// That flag is what causes the file to be rewritten with the defaults filled in. The int
+        /// and bool readers do not set it, so their defaults are never written back on their own.
         /// </summary>
         private static string GetSetting(IDictionary<String, String> settings, String name, String defValue, ref bool changed)
         {
@@ -377,7 +378,7 @@ namespace com.cydalix.filter
             if (String.IsNullOrEmpty(value))
             {
                 value = defValue;
-                changed = true;
+                changed |= !String.IsNullOrEmpty(value);
             }
             return value;
         }

@@ -69,6 +69,44 @@ namespace FilterTests
             PINsafeSettings settings = Saved(site);
             Assert.False(string.IsNullOrEmpty(settings.CookieSecret));
             Assert.Equal("/adfs/ls", settings.LogonUrl);
+            Assert.Equal(WebConfig, File.ReadAllText(Path.Combine(site, "web.config.bak")));
+
+            Tool.Run(new[] { site }, form => form.Press("Close"));
+
+            Assert.Equal(text, File.ReadAllText(Path.Combine(site, "web.config")));
+            Assert.Equal(WebConfig, File.ReadAllText(Path.Combine(site, "web.config.bak")));
+        }
+
+        [Fact]
+        public void ASiteWithoutAppSettingsOpensWithTheDefaults()
+        {
+            string site = Tool.Site(@"<configuration><system.web><compilation debug=""true"" /></system.web></configuration>");
+            string context = null;
+
+            Tool.Run(new[] { site }, form =>
+            {
+                context = form.Get<TextBox>("txtContext").Text;
+                form.Get<TextBox>("txtServer").Text = "auth2.example";
+                form.Press("Save");
+            }, Tool.Answer("Restart IIS?", "No"));
+
+            Assert.Equal("pinsafe", context);
+            Assert.Equal("auth2.example", Saved(site).Server);
+        }
+
+        [Fact]
+        public void AFailedSaveShowsTheError()
+        {
+            string site = Tool.Site("");
+            File.Delete(Path.Combine(site, "web.config"));
+
+            Tool.Run(new[] { site }, form =>
+            {
+                form.Get<TextBox>("txtServer").Text = "auth2.example";
+                form.Press("Save");
+            }, Tool.Answer("An unexpected error occurred whilst saving your changes. Re-run the configuration program.", "OK"));
+
+            Assert.False(File.Exists(Path.Combine(site, "web.config")));
         }
 
         [Fact]
@@ -120,15 +158,27 @@ namespace FilterTests
             {
                 form.Get<TextBox>("txtServer").Text = "auth2.example";
                 form.Press("Close");
-            }, Tool.Answer(Closing, "Cancel"), form =>
-            {
-                form.Get<TextBox>("txtPort").Text = "9090";
-                form.Press("Close");
-            }, Tool.Answer(Closing, "Yes"), Tool.Answer("Restart IIS?", "No"));
+            }, Tool.Answer(Closing, "Cancel"), form => form.Press("Close"), Tool.Answer(Closing, "Yes"),
+                Tool.Answer("Restart IIS?", "No"));
 
-            PINsafeSettings settings = Saved(site);
-            Assert.Equal("auth2.example", settings.Server);
-            Assert.Equal(9090, settings.Port);
+            Assert.Equal("auth2.example", Saved(site).Server);
+        }
+
+        [Fact]
+        public void ClosingAnsweredNoLeavesTheSiteAsItWas()
+        {
+            string site = Tool.ExampleSite();
+            string page = File.ReadAllText(Path.Combine(site, "FormsSignIn.aspx"));
+
+            Tool.Run(new[] { site }, form =>
+            {
+                form.Get<CheckBox>("chkAllowUnknown").Checked = true;
+                form.Press("Close");
+            }, Tool.Answer(Closing, "No"));
+
+            Assert.False(Saved(site).AllowNonPINsafeUsers);
+            Assert.Equal(page, File.ReadAllText(Path.Combine(site, "FormsSignIn.aspx")));
+            Assert.False(Directory.Exists(Path.Combine(site, "Bin")));
         }
     
         [Fact]
@@ -137,6 +187,7 @@ namespace FilterTests
             string site = Tool.Site(WebConfig);
             object shown = null;
             bool fileChoice = true;
+            string types = null;
 
             Tool.Run(new[] { site }, form =>
             {
@@ -145,8 +196,13 @@ namespace FilterTests
                 fileChoice = form.Get<RadioButton>("rbLogText").Enabled;
                 levels.SelectedItem = Logger.LogLevel.Debug;
                 form.Call("BtnSelectLogClick");
-            }, Tool.ChooseFile(Path.Combine(site, "filter.log"), "Save"), form => form.Press("Save"),
-                Tool.Answer("Restart IIS?", "No"));
+            }, dialog =>
+            {
+                types = dialog.Controls.OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDownList).Text;
+                Tool.ChooseFile(Path.Combine(site, "filter.log"), "Save")(dialog);
+            }, form => form.Press("Save"), Tool.Answer("Restart IIS?", "No"));
+
+            Assert.Equal("Trace log file (*.log)", types);
 
             Assert.Equal(Logger.LogLevel.None, shown);
             Assert.False(fileChoice);
@@ -215,18 +271,18 @@ namespace FilterTests
                 form =>
                 {
                     shown = form.Get<TextBox>("txtServer").Text;
-                    form.Press("Save");
-                }, Tool.Answer("Restart IIS?", "No"));
+                    form.Press("Close");
+                }, Tool.Answer(Closing, "Yes"), Tool.Answer("Restart IIS?", "No"));
 
             Assert.Equal("exported.example", shown);
             Assert.Equal("exported.example", Saved(other).Server);
         }
     
         [Fact]
-        public void SetFolderStoresTheChosenFolder()
+        public void SetFolderSwitchesToTheChosenFolder()
         {
-            string site = Tool.Site(WebConfig), chosen = Tool.Site(WebConfig);
-            string shown = null;
+            string site = Tool.Site(WebConfig), chosen = Tool.Site(WebConfig.Replace("auth.example", "chosen.example"));
+            string shown = null, server = null;
 
             Tool.Run(new[] { site }, form => form.Call("BtnSetFolderClick"), dialog =>
             {
@@ -239,11 +295,16 @@ namespace FilterTests
             }, form =>
             {
                 shown = form.Get<Label>("lblWebFolder").Text;
-                form.Press("Close");
-            });
+                server = form.Get<TextBox>("txtServer").Text;
+                form.Get<TextBox>("txtPort").Text = "9191";
+                form.Press("Save");
+            }, Tool.Answer("Restart IIS?", "No"));
 
             Assert.Equal(chosen + "\\", shown);
             Assert.Equal(chosen + "\\", StoredFolder);
+            Assert.Equal("chosen.example", server);
+            Assert.Equal(9191, Saved(chosen).Port);
+            Assert.Equal(8181, Saved(site).Port);
         }
     }
 }
