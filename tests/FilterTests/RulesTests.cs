@@ -50,6 +50,7 @@ namespace FilterTests
                 Assert.Contains("function " + call.Groups[1].Value + "()", page);
             Assert.Equal(allowUnknown, page.Contains(@"ID=""UsernameTextBox"" onblur=""CheckUser()"""));
             Assert.Equal(allowUnknown, page.Contains(@"<tr id=""OTCRow"" style=""display:none"">"));
+            Assert.Equal(allowUnknown && image, page.Contains(@"<tr id=""TuringRow"" style=""display:none"">"));
             int table = page.IndexOf(@"<img id=""imgTuring""");
             Assert.Equal(image || autoMessage, table > page.IndexOf("<asp:Content ID=\"SignInContent\"") && table < page.LastIndexOf("</asp:Content>"));
         }
