@@ -20,6 +20,9 @@ namespace com.cydalix.filter
       private readonly LogLevel logLevel;
       private readonly string logFile;
 
+      // Request threads share the log file, so one write at a time.
+      private static readonly object fileLock = new object();
+
       private static Logger defaultLogger;
       public static Logger DefaultLogger
       {
@@ -135,13 +138,15 @@ namespace com.cydalix.filter
 
          if (logExists)
          {
-            EventLog.WriteEntry(LOG_EVENT_SOURCE, string.Format(message, args));
+            EventLog.WriteEntry(LOG_EVENT_SOURCE, string.Format(message, args),
+               level == LogLevel.Error ? EventLogEntryType.Error : EventLogEntryType.Information);
          }
          else
-            using (StreamWriter streamWriter = new StreamWriter(logFile, true))
-            {
-               streamWriter.WriteLine("{0:s} - {1}", DateTime.Now, string.Format(message, args));
-            }
+            lock (fileLock)
+               using (StreamWriter streamWriter = new StreamWriter(logFile, true))
+               {
+                  streamWriter.WriteLine("{0:s} - {1}", DateTime.Now, string.Format(message, args));
+               }
       }
    }
    // ReSharper restore UnusedMember.Global

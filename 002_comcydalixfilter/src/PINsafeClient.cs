@@ -153,7 +153,8 @@ namespace com.cydalix.filter
          {
             Logger.DefaultLogger.LogDebug("Error checking user: " + ex.Message);
             Error = ex.Message;
-            return false;
+            // A failed check is not an unknown user: the caller decides what an error means.
+            throw;
          }
       }
 
@@ -359,12 +360,15 @@ namespace com.cydalix.filter
                      }
                   }
                }
+               else
+                  throw new WebException("AgentXML request failed with HTTP status " + (int)status);
             }
          }
          catch (Exception ex)
          {
             Logger.DefaultLogger.LogError("Error sending AgentXML request: {0}\n{1}",
                ex.Message, ex.StackTrace);
+            throw;
          }
       }
 
@@ -473,8 +477,8 @@ namespace com.cydalix.filter
          if (AcceptSelfSigned)
             ServicePointManager.ServerCertificateValidationCallback = DummyCertificateValidator;
          ServicePointManager.SecurityProtocol = settings.ClientUseTls ?
-            SecurityProtocolType.Tls :
-            SecurityProtocolType.Ssl3;
+            SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls :
+            SecurityProtocolType.SystemDefault;
          if (!isGet && body != null && body.Length > 0)
          {
             // There might be some invalid data at the beginning of the request body - possibly a
@@ -500,7 +504,10 @@ namespace com.cydalix.filter
             contentType = response.ContentType;
          }
          else
+         {
             contentType = "";
+            response.Close();
+         }
 
          return responseStream;
       }
@@ -538,6 +545,7 @@ namespace com.cydalix.filter
                responseStream.Close();
             }
 
+            memoryStream.Position = 0;
             return Image.FromStream(memoryStream);
          }
 

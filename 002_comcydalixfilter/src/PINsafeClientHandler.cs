@@ -46,8 +46,8 @@ namespace com.cydalix.filter
          try
          {
             int status;
-            Image tURing = client.GetImage(null, username, out status);
-            WriteImage(response, tURing, status);
+            using (Image tURing = client.GetImage(null, username, out status))
+               WriteImage(response, tURing, status);
          }
          catch (Exception ex)
          {
@@ -61,8 +61,8 @@ namespace com.cydalix.filter
          try
          {
             int status;
-            Image image = client.GetMessage(null, username, out status);
-            WriteImage(response, image, status);
+            using (Image image = client.GetMessage(null, username, out status))
+               WriteImage(response, image, status);
          }
          catch (Exception ex)
          {

@@ -64,7 +64,7 @@ namespace com.cydalix.filter
             string newCookie = client.UpdateCookie(pinsafeCookie.Value);
             if (newCookie != null)
             {
-               string domain = pinsafeCookie.Domain;
+               string domain = settings.AuthenticationDomain;
                pinsafeCookie = new HttpCookie(COOKIE_NAME, newCookie) {Path = "/", Domain = domain};
                context.Response.Cookies.Add(pinsafeCookie);
             }
@@ -136,8 +136,8 @@ namespace com.cydalix.filter
                      if (needPasswordExpiredWarning)
                      {
                         context.Response.Redirect(settings.ChangePinUrl + "?Username=" +
-                           client.AdjustUsername(username) + "&Reason=" + warning + "&Source=" +
-                           request["wtrealm"]);
+                           HttpUtility.UrlEncode(client.AdjustUsername(username)) + "&Reason=" + warning + "&Source=" +
+                           HttpUtility.UrlEncode(request["wtrealm"]));
                         return;
                      }
                   }

@@ -124,7 +124,7 @@ namespace com.cydalix.filter
         #endregion
 
 
-        List<string> excludedPaths;
+        List<string> excludedPaths = new List<string>();
 
         /// <summary>
         /// Passing false leaves every property unset. SettingsFromShared relies on this so it does

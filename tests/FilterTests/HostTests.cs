@@ -15,7 +15,7 @@ namespace FilterTests
 {
     /// <summary>
     /// The example site served with the filter by stubs/host, in three settings: installed by the
-    /// tool, with debug logging to a file (port 8300), with the filter disabled (8301), and letting users
+    /// tool, with debug logging to a file and a cookie domain (port 8300), with the filter disabled (8301), and letting users
     /// the server does not know through, with a blank image for them (8302).
     /// </summary>
     public sealed class Host : IDisposable
@@ -29,7 +29,7 @@ namespace FilterTests
 
         public Host()
         {
-            string main = Site(s => { s.LogLevel = Logger.LogLevel.Debug; s.LogToFile = true; s.LogFile = LogFile; MainSettings = s; });
+            string main = Site(s => { s.LogLevel = Logger.LogLevel.Debug; s.LogToFile = true; s.LogFile = LogFile; s.AuthenticationDomain = "127.0.0.1"; MainSettings = s; });
             string disabled = Site(s => s.FilterEnabled = false);
             string open = Site(s => { s.AllowNonPINsafeUsers = true; s.ShowBlankImageForUnknownUser = true; });
             // The main site gets the tool's install, so that its sign-in page is the customised one.
@@ -215,6 +215,8 @@ namespace FilterTests
             Assert.Contains("Protected content", reply.Text);
             Assert.True(client.CookieValid(reply.Cookie));
             Assert.True(string.CompareOrdinal(reply.Cookie.Substring(32, 10), nearEnd.Substring(32, 10)) > 0);
+            // The renewed cookie replaces the one that the sign-in set for the domain.
+            Assert.Matches("PINSAFE=[^,]*; domain=127.0.0.1", reply.Headers["Set-Cookie"]);
 
             string expired = client.GetCookie("alice", DateTime.Now.AddSeconds(-10));
             Assert.Equal(HttpStatusCode.Found, Host.Get(Host.Main, "/Protected.aspx", expired).Status);
@@ -225,9 +227,15 @@ namespace FilterTests
         [Fact]
         public void APinExpiryWarningRedirectsToTheChangePinPage()
         {
-            Host.Reply reply = Host.SignIn(Host.Main, "bob", "5678", "?wtrealm=/Protected.aspx");
+            string realm = "/Protected.aspx?page=2&Reason=none";
+            Host.Reply reply = Host.SignIn(Host.Main, "bob", "5678", "?wtrealm=" + HttpUtility.UrlEncode(realm));
             Assert.Equal(HttpStatusCode.Found, reply.Status);
-            Assert.Equal("/ChangePin.aspx?Username=bob&Reason=AGENT_WARN_CHANGE_PIN&Source=/Protected.aspx", reply.Location);
+            Assert.StartsWith("/ChangePin.aspx?", reply.Location);
+            var query = HttpUtility.ParseQueryString(reply.Location.Substring(reply.Location.IndexOf('?')));
+            Assert.Equal(new[] { "Username", "Reason", "Source" }, query.AllKeys);
+            Assert.Equal("bob", query["Username"]);
+            Assert.Equal("AGENT_WARN_CHANGE_PIN", query["Reason"]);
+            Assert.Equal(realm, query["Source"]);
             Assert.EndsWith("bob", reply.Cookie);
         }
 

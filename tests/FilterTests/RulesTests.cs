@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using com.cydalix.filter;
 using com.cydalix.filter.config;
 using Xunit;
@@ -107,6 +111,31 @@ namespace FilterTests
             Assert.Contains(" - error 1", text);
             Assert.Contains(" - info 2", text);
             Assert.DoesNotContain("debug", text);
+
+            // Request threads write at the same time.
+            Parallel.For(0, 200, i => logger.LogInfo("request {0}", i));
+            Assert.Equal(202, File.ReadAllLines(file).Length);
+        }
+
+        [Fact]
+        public void AnUnreachableServerLetsNoOneInAndSaysWhy()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var settings = new PINsafeSettings(false);
+            settings.SetDefaults();
+            settings.Server = "localhost";
+            settings.Port = port;
+            settings.AllowNonPINsafeUsers = true;
+            var client = new PINsafeClient(settings);
+
+            Assert.Null(client.Login("alice", "", "1234", DateTime.Now.AddMinutes(5)));
+
+            var request = WebRequest.Create(client.Address);
+            request.Proxy = null;
+            Assert.Equal(Assert.Throws<WebException>(() => request.GetResponse()).Message, client.Error);
         }
     }
 }
