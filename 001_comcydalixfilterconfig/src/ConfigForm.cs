@@ -48,7 +48,7 @@ namespace com.cydalix.filter.config
 			}
 			else
 			{
-                MessageBox.Show(string.Format(Resources.Failed_to_save_changes, Location),
+                MessageBox.Show(string.Format(Resources.Failed_to_save_changes, configFile),
                                 Resources.Error_saving_changes, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
@@ -304,7 +304,7 @@ namespace com.cydalix.filter.config
 			}
 			// The levels are compared by name, ignoring case. If the selection is null, empty or
 			// not a level name, it falls back to None.
-			if (string.Compare(settings.LogLevel.ToString(), drpLogLevel.SelectedItem.ToString(), StringComparison.OrdinalIgnoreCase) != 0)
+			if (string.Compare(settings.LogLevel.ToString(), Convert.ToString(drpLogLevel.SelectedItem), StringComparison.OrdinalIgnoreCase) != 0)
 			{
 				changed = true;
                 try

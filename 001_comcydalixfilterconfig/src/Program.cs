@@ -307,10 +307,14 @@ namespace com.cydalix.filter.config
 
             try
             {
-                // File.Delete does not fail on a missing file, and other IO errors are ignored.
+                // File.Delete does not fail on a missing file, and other IO and access errors are
+                // ignored.
                 System.IO.File.Delete(filterDir+FILTER_DLL);
             }
             catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
             {
             }
 
@@ -355,13 +359,13 @@ namespace com.cydalix.filter.config
 
             // check if file already exists in bin folder
             string dest=destDir+filename;
-            // An existing dll is left in place and never overwritten, so an older copy stays.
-            if (File.Exists(dest))
+            // An identical dll is left in place; any other copy is replaced.
+            if (File.Exists(dest) && File.ReadAllBytes(dest).SequenceEqual(File.ReadAllBytes(source)))
                 return;
 
             try
             {
-                File.Copy(source, dest);
+                File.Copy(source, dest, true);
             }
             catch (Exception)
             {

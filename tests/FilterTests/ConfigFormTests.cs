@@ -95,6 +95,16 @@ namespace FilterTests
         }
 
         [Fact]
+        public void AWebConfigThatDoesNotLoadStillCloses()
+        {
+            string site = Tool.Site("<configuration><appSettings>");
+
+            Tool.Run(new[] { site }, form => form.Press("Close"), Tool.Answer(Closing, "No"));
+
+            Assert.Equal("<configuration><appSettings>", File.ReadAllText(Path.Combine(site, "web.config")));
+        }
+
+        [Fact]
         public void AFailedSaveShowsTheError()
         {
             string site = Tool.Site("");

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -50,6 +51,29 @@ namespace FilterTests
             Assert.DoesNotContain("PINsafe", webServer);
             Assert.DoesNotContain("SwivelHandler", webServer);
             Assert.DoesNotContain("PINsafe", Regex.Match(text, "<appSettings>.*</appSettings>", RegexOptions.Singleline).Value);
+        }
+
+        [Fact]
+        public void UndoGoesOnWhenTheDllCannotBeDeleted()
+        {
+            string site = Tool.ExampleSite();
+            string page = Path.Combine(site, "FormsSignIn.aspx"), dll = Path.Combine(site, "Bin", "PINsafeASPNetFilter.dll");
+            string original = File.ReadAllText(page);
+            Assert.Equal(0, Runner.Start("-i", site));
+            // Not even root may delete an immutable file.
+            Process.Start("chattr", "+i \"" + dll + "\"").WaitForExit();
+            try
+            {
+                Assert.Equal(1, Runner.Start("-u"));
+                Assert.True(File.Exists(dll));
+                Assert.Equal(original, File.ReadAllText(page));
+                Assert.DoesNotContain("PINsafe", Regex.Match(File.ReadAllText(Path.Combine(site, "web.config")),
+                    "<appSettings>.*</appSettings>", RegexOptions.Singleline).Value);
+            }
+            finally
+            {
+                Process.Start("chattr", "-i \"" + dll + "\"").WaitForExit();
+            }
         }
     }
 }

@@ -85,7 +85,7 @@ namespace com.cydalix.filter.config.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Failed to save changes.
+        ///   Looks up a localized string similar to Failed to save changes to {0}.
         /// </summary>
         internal static string Failed_to_save_changes {
             get {
