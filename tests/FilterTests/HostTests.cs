@@ -15,8 +15,8 @@ namespace FilterTests
 {
     /// <summary>
     /// The example site served with the filter by stubs/host, in three settings: installed by the
-    /// tool, with debug logging to a file and a cookie domain (port 8300), with the filter disabled (8301), and letting users
-    /// the server does not know through, with a blank image for them (8302).
+    /// tool, with debug logging to a file and a cookie domain (port 8300), with the filter disabled
+    /// (8301), and letting users the server does not know through, with a blank image for them (8302).
     /// </summary>
     public sealed class Host : IDisposable
     {

@@ -12,7 +12,8 @@ using Xunit;
 
 namespace FilterTests
 {
-    /// <summary>The rules under the jobs: the sign-in page's edits, the settings block and the log.</summary>
+    /// <summary>The rules under the jobs: the sign-in page's edits, the settings block, the log and
+    /// a sign-in with no server to ask.</summary>
     public class RulesTests
     {
         private static List<string> Customise(string site, PINsafeSettings settings)
