@@ -150,7 +150,7 @@ namespace FilterTests
         public static string ExampleSite()
         {
             string site = Tool.Site("");
-            foreach (string file in Directory.GetFiles(Path.Combine(Tool.Repo, "002_comcydalixfilter", "site")))
+            foreach (string file in Directory.GetFiles(Path.Combine(Tool.Repo, "com.cydalix.filter", "site")))
                 File.Copy(file, Path.Combine(site, Path.GetFileName(file)), true);
             return site;
         }
