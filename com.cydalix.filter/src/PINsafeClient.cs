@@ -145,9 +145,7 @@ namespace com.cydalix.filter
          try
          {
             byte[] data = CreateAgentXmlRequest("existsbyattribute", username);
-            bool ret = DoRequest(data);
-
-            return ret;
+            return DoRequest(data);
          }
          catch (Exception ex)
          {
@@ -438,10 +436,10 @@ namespace com.cydalix.filter
          sb.Append(random.Next());
 
          string contentType;
-         HttpStatusCode iStatus;
-         Image img = GetPinsafeImage(address, sb.ToString(), out contentType, out iStatus);
-         status = (int)iStatus;
-         if (iStatus == HttpStatusCode.OK)
+         HttpStatusCode httpStatus;
+         Image img = GetPinsafeImage(address, sb.ToString(), out contentType, out httpStatus);
+         status = (int)httpStatus;
+         if (httpStatus == HttpStatusCode.OK)
             return img;
 
          return BlankImage;
@@ -536,11 +534,11 @@ namespace com.cydalix.filter
             if (responseStream != null)
             {
                byte[] buffer = new byte[1024];
-               int n = responseStream.Read(buffer, 0, 1024);
+               int n = responseStream.Read(buffer, 0, buffer.Length);
                while (n > 0)
                {
                   memoryStream.Write(buffer, 0, n);
-                  n = responseStream.Read(buffer, 0, 1024);
+                  n = responseStream.Read(buffer, 0, buffer.Length);
                }
                responseStream.Close();
             }

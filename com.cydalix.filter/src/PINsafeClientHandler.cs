@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Net;
-using System.Text;
 using System.Web;
 
 namespace com.cydalix.filter
@@ -46,8 +45,8 @@ namespace com.cydalix.filter
          try
          {
             int status;
-            using (Image tURing = client.GetImage(null, username, out status))
-               WriteImage(response, tURing, status);
+            using (Image turingImage = client.GetImage(null, username, out status))
+               WriteImage(response, turingImage, status);
          }
          catch (Exception ex)
          {
@@ -84,8 +83,7 @@ namespace com.cydalix.filter
          else
          {
             response.ContentType = "image/jpg";
-            StringBuilder sb = new StringBuilder("inline; filename=turing.jpg");
-            response.AddHeader("Content-Disposition", sb.ToString());
+            response.AddHeader("Content-Disposition", "inline; filename=turing.jpg");
             img.Save(response.OutputStream, ImageFormat.Jpeg);
          }
          response.CacheControl = "private";

@@ -74,9 +74,9 @@ namespace com.cydalix.filter
             // Not on the secured resource. Check to see if on the logon page and so trying to log on
             bool atLogon = CheckPath(requestPath.ToLower(), unauthenticatedRedirectUrl);
 
-            int withinHostPost = String.Compare(request.HttpMethod, "POST", StringComparison.OrdinalIgnoreCase);
+            int postComparison = String.Compare(request.HttpMethod, "POST", StringComparison.OrdinalIgnoreCase);
             string username = request[settings.UsernameField];
-            if (!atLogon && withinHostPost == 0 && !string.IsNullOrEmpty(username))
+            if (!atLogon && postComparison == 0 && !string.IsNullOrEmpty(username))
             {
                // Authentication is available, so try the login.
                DateTime expiry = DateTime.Now.AddSeconds(settings.IdleTimeSecs);

@@ -1,14 +1,10 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using System.Configuration;
 using System.IO;
 using System.Xml;
 using System.Security.Cryptography;
-using System.Security.Principal;
-using System.Runtime.InteropServices.ComTypes;
 using System.Globalization;
 
 namespace com.cydalix.filter
@@ -289,7 +285,7 @@ namespace com.cydalix.filter
                 CookieSecret = GenerateRandomSecret();
             }
 
-            // Get excuded paths
+            // Get excluded paths
             String configPaths = GetStringFromAppSettings(PINSAFE_EXCLUDED_PATHS, DEFAULT_EXCLUSIONS);
             ExcludedPaths = configPaths.Split(';');
 
@@ -297,7 +293,7 @@ namespace com.cydalix.filter
             LogoffUrl = GetStringFromAppSettings(PINSAFE_LOGOFF_PATH, DEFAULT_LOGOFF_URL);
             ChangePinUrl = GetStringFromAppSettings(PINSAFE_CHANGE_PIN_URL);
 
-            IdleTimeSecs = (long)GetIntFromAppSettings(PINSAFE_IDLE_TIME, 300);
+            IdleTimeSecs = GetIntFromAppSettings(PINSAFE_IDLE_TIME, 300);
             AllowNonPINsafeUsers = GetBoolFromAppSettings(PINSAFE_ALLOW_UNKNOWN_USERS, false);
             FilterEnabled = GetBoolFromAppSettings(PINSAFE_FILTER_ENABLED, true);
             AuthenticationDomain = GetStringFromAppSettings(PINSAFE_AUTHENTICATION_DOMAIN);
@@ -531,7 +527,7 @@ namespace com.cydalix.filter
             ClientTimeout = GetIntSetting(settings, PINSAFE_CLIENT_TIMEOUT, DEFAULT_CLIENT_TIMEOUT);
             ClientUseTls = GetBoolSetting(settings, PINSAFE_CLIENT_TLS, DEFAULT_CLIENT_TLS);
             ClientMethod = GetSetting(settings, PINSAFE_CLIENT_METHOD, DEFAULT_CLIENT_METHOD, ref configChanged);
-            ImageMethod = GetSetting(settings, PINSAFE_IMAGE_METHOD, DEFAULT_IMAGE_METHOD, ref configChanged); ;
+            ImageMethod = GetSetting(settings, PINSAFE_IMAGE_METHOD, DEFAULT_IMAGE_METHOD, ref configChanged);
             UserAgent = GetSetting(settings, PINSAFE_USER_AGENT, DEFAULT_USER_AGENT, ref configChanged);
             ClientProxyUrl = GetSetting(settings, PINSAFE_PROXY_URL, DEFAULT_PROXY_URL, ref configChanged);
             UseClientProxy = GetBoolSetting(settings, PINSAFE_USE_PROXY, DEFAULT_USE_PROXY);
@@ -840,8 +836,7 @@ namespace com.cydalix.filter
             CookieSecret = "";
             LogonUrl = DEFAULT_LOGIN_URL;
             LogoffUrl = DEFAULT_LOGOFF_URL;
-            String exclusions = DEFAULT_EXCLUSIONS;
-            ExcludedPaths = exclusions.Split(';');
+            ExcludedPaths = DEFAULT_EXCLUSIONS.Split(';');
             IdleTimeSecs = 300;
             AllowNonPINsafeUsers = false;
             FilterEnabled = true;
