@@ -283,9 +283,9 @@ namespace com.cydalix.filter.config
 				changed = true;
 			}
 		    else {
-		        var issue = paths
+		        var changedPaths = paths
 		            .Where((t, idx) => string.CompareOrdinal(t, oldExcPaths[idx]) != 0);
-		        if (issue.Any()) {
+		        if (changedPaths.Any()) {
 		            settings.ExcludedPaths = paths;
 		            changed = true;
 		        }
@@ -595,12 +595,12 @@ namespace com.cydalix.filter.config
 				path = path.Substring(0, path.Length - 1);
 			}
 			var mc = new ManagementClass("Win32_Share");
-			var mo = new ManagementObjectSearcher(new SelectQuery("Win32_Share", "Name='PINsafeADFS'"));
+			var mo = new ManagementObjectSearcher(new SelectQuery("Win32_Share", PINsafeSettings.SHARE_SEARCH_PATH));
 			// An existing share with this name is left alone and only reported.
 			if (mo.Get().Count == 0)
 			{
 				ManagementBaseObject inParams = mc.GetMethodParameters("Create");
-				inParams["Name"] = "PINsafeADFS";
+				inParams["Name"] = PINsafeSettings.SHARE_NAME;
 				inParams["Path"] = path;
 				inParams["Type"] = 0x0;	//Disk Drive
 				ManagementBaseObject outParams = mc.InvokeMethod("Create", inParams, null);
@@ -622,7 +622,7 @@ namespace com.cydalix.filter.config
 
 		public static void RemoveShare()
 		{
-			var mos = new ManagementObjectSearcher(new SelectQuery("Win32_Share", "Name='PINsafeADFS'"));
+			var mos = new ManagementObjectSearcher(new SelectQuery("Win32_Share", PINsafeSettings.SHARE_SEARCH_PATH));
 		    // Every share with this name is deleted, with one message per share.
 		    foreach (ManagementObject mo in mos.Get().Cast<ManagementObject>()) {
 		        mo.Delete();

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.EnterpriseServices.Internal;
 using System.Security;
-using System.Security.Principal;
 using com.cydalix.filter.config.Properties;
 
 namespace com.cydalix.filter.config
@@ -116,7 +115,7 @@ namespace com.cydalix.filter.config
             ConfigForm form=new ConfigForm();
             form.WebFolder=webFolder;
             form.AppLocation=webFolder;
-            System.Windows.Forms.Application.Run(form);
+            Application.Run(form);
 
             // save the web root
             webFolder=form.WebFolder;
@@ -238,13 +237,13 @@ namespace com.cydalix.filter.config
                 {
                     if (comment1==null)
                     {
-                        if (childNode.InnerText.Contains("PINsafe settings"))
+                        if (childNode.InnerText.Contains(PINsafeSettings.PINSAFE_START_COMMENT))
                             comment1=childNode;
                     }
                     else
                     {
                         // had start comment already look for      end comment
-                        if (childNode.InnerText.Contains("End of PINsafe settings"))
+                        if (childNode.InnerText.Contains(PINsafeSettings.PINSAFE_END_COMMENT))
                         {
                             comment2=childNode;
                             break;
@@ -309,7 +308,7 @@ namespace com.cydalix.filter.config
             {
                 // File.Delete does not fail on a missing file, and other IO and access errors are
                 // ignored.
-                System.IO.File.Delete(filterDir+FILTER_DLL);
+                File.Delete(filterDir+FILTER_DLL);
             }
             catch (IOException)
             {
@@ -376,7 +375,7 @@ namespace com.cydalix.filter.config
         static void CopyFiles(string location, List<string> errors)
         {
             // work out where the current running dir is
-            string runningDir=System.Windows.Forms.Application.ExecutablePath;
+            string runningDir=Application.ExecutablePath;
             // Keep the trailing separator. For example, C:\Tools\FilterConfig.exe becomes C:\Tools\.
             runningDir=runningDir.Substring(0,runningDir.LastIndexOf(Path.DirectorySeparatorChar)+1);
 
